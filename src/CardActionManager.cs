@@ -57,7 +57,7 @@ public class CardActionManager : MonoBehaviour
         if (card != null)
         {
             // Action Time
-            if (card.type == CardType.Minion)
+            if (card.type == CardType.Creature)
             {
                 yield return new WaitForSeconds(0.5f);
             }
@@ -71,7 +71,7 @@ public class CardActionManager : MonoBehaviour
             yield return new WaitWhile(() => card.Idle == false);
 
             // Cards that are not minions go to the graveyard once their target is gone or dead.
-            if (card.type != CardType.Minion)
+            if (card.type != CardType.Creature)
             {
                 // Is Dead
                 if (target == null

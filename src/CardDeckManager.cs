@@ -59,7 +59,7 @@ public class CardDeckManager : MonoBehaviour,IPointerClickHandler
             countText.text = Count.ToString();
 
         // Only minions show the attack and health panels.
-        if(card.type != CardType.MINION)
+        if(card.type != CardType.Creature)
         {
             if (panelAttack != null)
                 panelAttack.SetActive(false);

@@ -35,7 +35,7 @@ public class CardFocusManager : MonoBehaviour
         attackText.text = _card.attackText.text;
         healthText.text = _card.healthText.text;
         // Only minions show attack and health panels.
-        if(card.type != CardType.Minion)
+        if(card.type != CardType.Creature)
         {
             panelAttack.SetActive(false);
             panelHealth.SetActive(false);

@@ -78,7 +78,7 @@ namespace Assets.Core
                 {
                     if (TargetManager.Instance.cardDestine.GetComponent<CardManager>() == null)
                     {
-                        if (manager.type == CardType.Summon)
+                        if (manager.type == CardType.Creature)
                         {
                             ZoneBattle player_zone
                                 = TargetManager.Instance.cardDestine.GetComponent<ZoneBattle>();
@@ -113,7 +113,7 @@ namespace Assets.Core
                 {
                     if (TargetManager.Instance.cardDestine.GetComponent<CardManager>() == null)
                     {
-                        if (manager.type == CardType.Summon)
+                        if (manager.type == CardType.Creature)
                         {
                             ZoneBattle player_zone
                                = TargetManager.Instance.cardDestine.GetComponent<ZoneBattle>();

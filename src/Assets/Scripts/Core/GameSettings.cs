@@ -1,0 +1,51 @@
+using System.IO;
+using Assets.Scripts.Models;
+using UnityEngine;
+
+namespace Assets.Scripts.Core
+{
+    /// <summary>
+    /// Player settings, kept as JSON in the persistent data folder.
+    /// </summary>
+    public class GameSettings : MonoBehaviour
+    {
+        public static GameSettings Instance { get; private set; }
+
+        public SettingsModel settings;
+
+        private string FilePath => Path.Combine(Application.persistentDataPath, "settings.json");
+
+        private void Awake()
+        {
+            Instance = this;
+            this.onLoadSettings();
+        }
+
+        void onLoadSettings()
+        {
+            this.settings = null;
+
+            if (File.Exists(this.FilePath))
+            {
+                try
+                {
+                    this.settings = JsonUtility.FromJson<SettingsModel>(File.ReadAllText(this.FilePath));
+                }
+                catch (System.Exception e)
+                {
+                    Debug.LogError($"[Settings] {e.Message}");
+                }
+            }
+
+            // Sin archivo o archivo invalido: valores por defecto
+            if (this.settings == null)
+                this.settings = new SettingsModel();
+        }
+
+        public void onSaveSettings()
+        {
+            Directory.CreateDirectory(Path.GetDirectoryName(this.FilePath));
+            File.WriteAllText(this.FilePath, JsonUtility.ToJson(this.settings));
+        }
+    }
+}

@@ -1,0 +1,8 @@
+public enum CardZone
+{
+    none,
+    Deck,
+    Hand,
+    Battle,
+    Graveyard
+}

@@ -1,0 +1,9 @@
+using UnityEngine;
+
+namespace Core
+{
+    public class ManaInfo : MonoBehaviour
+    {
+        public GameObject ManaFront;
+    }
+}

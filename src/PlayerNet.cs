@@ -1,0 +1,5 @@
+public enum PlayerNet
+{
+    Player1,
+    Player2
+}

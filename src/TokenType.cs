@@ -1,0 +1,5 @@
+public enum TokenType
+{
+    Attack,
+    Defence
+}
