@@ -164,6 +164,7 @@ public static class Scenes
         var card = Host.Prefab("Card").AddComponent<CardManager>();
         card.gameObject.AddComponent<NetworkObject>();
         card.gameObject.AddComponent<Animator>();
+        card.isFlip = true;
         card.frontSide = Node("Front", card.gameObject);
         card.artworkImage = Add<Image>("Artwork", card.frontSide);
         card.FrameTop = Add<Image>("Frame", card.frontSide);

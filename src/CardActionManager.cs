@@ -25,9 +25,8 @@ public class CardActionManager : MonoBehaviour
 
     private void Awake()
     {
-        // Starts offscreen to the right so onSet can slide it in; the new Y is taken from the old
-        // X.
-        transform.localPosition = new Vector2(transform.localPosition.x + 500, transform.localPosition.x);
+        // Starts offscreen to the right so onSet can slide it in.
+        transform.localPosition = new Vector2(transform.localPosition.x + 500, transform.localPosition.y);
     }
 
     public void onSet(CardManager target)

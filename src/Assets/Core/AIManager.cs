@@ -24,7 +24,7 @@ namespace Assets.Core
         {
             if (TurnManager.Instance != null
                 && TurnManager.Instance.isGameStart.Value
-                && TurnManager.Instance.MyTurn
+                && TurnManager.Instance.PlayerTurn.Value == PlayerNet.Player2
                 && !phaseOnHand
                 )
             {
@@ -86,13 +86,15 @@ namespace Assets.Core
             }
             else
             {
-                card.onSummon(0);
+                card.net.TrySetParent(player.BattlePanel, false);
+                card.onSummondServerRpc(0);
             }
         }
 
         void onPutCard(CardManager card)
         {
-            card.onSummon(0);
+            card.net.TrySetParent(player.BattlePanel, false);
+            card.onSummondServerRpc(0);
         }
 
         IEnumerator<object> onCardCanSpell(CardManager card)
@@ -176,7 +178,7 @@ namespace Assets.Core
                 {
                     // This local shadows the field and holds the opposing player's target.
                     var player = TurnManager.Instance.player.GetComponentInChildren<PlayerTargetManager>();
-                    card.onAttack(player.NetworkObjectId);
+                    card.onPlayerAttack(player.NetworkObjectId);
                     yield return new WaitWhile(() => !card.Idle);
                 }
 
