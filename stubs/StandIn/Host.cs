@@ -120,7 +120,8 @@ namespace StandIn
             foreach (var obj in pendingDestroy.ToArray()) DestroyNow(obj);
             pendingDestroy.Clear();
             if (PendingScene != null) LoadScene(PendingScene);
-            if (context.pending > 0) Thread.Sleep(2);
+            // Real-time awaits (Task.Delay) are pending: wait for their continuation, a little at a time.
+            if (context.pending > 0 && context.queue.IsEmpty) context.posted.WaitOne(20);
         }
 
         /// <summary>Runs frames for the given simulated seconds, or until the game quits.</summary>
@@ -154,7 +155,12 @@ namespace StandIn
         {
             internal readonly ConcurrentQueue<(SendOrPostCallback, object)> queue = new ConcurrentQueue<(SendOrPostCallback, object)>();
             internal int pending;
-            public override void Post(SendOrPostCallback d, object state) => this.queue.Enqueue((d, state));
+            internal readonly AutoResetEvent posted = new AutoResetEvent(false);
+            public override void Post(SendOrPostCallback d, object state)
+            {
+                this.queue.Enqueue((d, state));
+                this.posted.Set();
+            }
             public override void Send(SendOrPostCallback d, object state) => d(state);
             public override void OperationStarted() => Interlocked.Increment(ref this.pending);
             public override void OperationCompleted() => Interlocked.Decrement(ref this.pending);
