@@ -982,6 +982,7 @@ public class CardManager : NetworkBehaviour
             this.Idle = true;
             this.onToGraveyard();
         }
+        else this.Idle = true;
     }
  
     IEnumerator<WaitForSeconds> onSpellTarget(ulong target_id)

@@ -73,7 +73,9 @@ public abstract class GameTest
     protected static void Aim(CardManager card, GameObject target)
     {
         Pointer.Down(card.gameObject);
+        Host.Frame();
         Pointer.Enter(target);
+        Host.Frame();
         Pointer.Up(card.gameObject);
     }
 }
