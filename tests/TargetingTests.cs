@@ -20,6 +20,12 @@ public class TargetingTests : GameTest
 
     static GameActionManager Chain => GameActionManager.Instance;
 
+    static void Resolve()
+    {
+        Assert.True(Host.RunUntil(() => !Chain.inAction, 8));
+        Wait(0.1f);
+    }
+
     [Fact]
     public void ACreatureAttackWaitsInTheActionPanelThenBothTakeTheOthersAttack()
     {
@@ -94,27 +100,27 @@ public class TargetingTests : GameTest
     {
         P1.Mana.Value = 10;
         P1.onCardDraw(15);
-        Wait(2);
+        Wait(1.6f);
         Aim(Card(P1.HandPanel, "Espada"), mine.gameObject);
-        Wait(6);
+        Resolve();
         Assert.Equal(3, mine.Attack);
         Assert.Equal(Color.green, mine.attackText.color);
         Aim(Card(P1.HandPanel, "Escudo"), mine.gameObject);
-        Wait(6);
+        Resolve();
         Assert.Equal(4, mine.Health);
 
         mine.onReset();
         Assert.Equal(new[] { 3, 4 }, new[] { mine.Attack, mine.Health });
 
         theirs.StartCoroutine(theirs.onCardDamage(mine.NetworkObjectId, 3));
-        Wait(2);
+        Wait(0.5f);
         Assert.Equal(new[] { 0, 1 }, new[] { mine.defense.Value, mine.health.Value });
 
         Aim(Card(P1.HandPanel, "Espada"), mine.gameObject);
-        Wait(6);
+        Resolve();
         var escudo = Card(P1.HandPanel, "Escudo");
         Aim(escudo, mine.gameObject);
-        Wait(6);
+        Resolve();
         Assert.Equal(3, mine.panelToken.GetComponentsInChildren<CardTokenManager>().Length);
         Assert.Equal(P1.HandPanel.transform, escudo.transform.parent);
         Assert.False(Chain.inAction);
