@@ -52,7 +52,8 @@ namespace StandIn
         /// <summary>Drops every object and all engine state, as a fresh start of the program.</summary>
         public static void Reset()
         {
-            foreach (var go in objects.ToArray()) DestroyNow(go);
+            // Loaded resources (and their prefabs) stay, as assets do.
+            foreach (var go in objects.ToArray()) if (!(go.IsPrefab && go.transform.root.gameObject.keep)) DestroyNow(go);
             objects.Clear();
             pendingDestroy.Clear();
             coroutines.Clear();

@@ -70,7 +70,7 @@ namespace UnityEngine
                 if (json.ValueKind == JsonValueKind.String)
                     return owner.GetComponent(type) ?? owner.AddComponent(Host.FindType(json.GetString()));
                 var componentType = Host.FindType(json.GetProperty("component").GetString());
-                var prefab = new GameObject(componentType.Name, true);
+                var prefab = new GameObject(componentType.Name, true) { keep = true };
                 var component = prefab.AddComponent(componentType);
                 Fill(component, json, prefab);
                 return component;
