@@ -233,11 +233,6 @@ namespace StandIn
             return co;
         }
 
-        internal static void StopCoroutines(MonoBehaviour owner)
-        {
-            foreach (var co in coroutines) if (co.owner == owner) co.done = true;
-        }
-
         private static void Step(Coroutine co)
         {
             while (true)

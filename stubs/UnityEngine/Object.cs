@@ -104,8 +104,6 @@ namespace UnityEngine
 
         internal void SetActiveSilently(bool value) => this.active = value;
 
-        public bool CompareTag(string tag) => this.tag == tag;
-
         public T AddComponent<T>() where T : Component => (T)this.AddComponent(typeof(T));
 
         public Component AddComponent(Type type)
@@ -236,12 +234,7 @@ namespace UnityEngine
         internal bool started;
 
         public Coroutine StartCoroutine(IEnumerator routine) => Host.StartCoroutine(this, routine);
-
-        public void StopAllCoroutines() => Host.StopCoroutines(this);
     }
 
-    public class ScriptableObject : Object
-    {
-        public static T CreateInstance<T>() where T : ScriptableObject => (T)Activator.CreateInstance(typeof(T), true);
-    }
+    public class ScriptableObject : Object { }
 }

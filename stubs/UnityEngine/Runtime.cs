@@ -17,7 +17,6 @@ namespace UnityEngine
     public static class Debug
     {
         public static void Log(object message) => Host.Print(message?.ToString());
-        public static void LogWarning(object message) => Host.Print("[Warning] " + message);
         public static void LogError(object message) => Host.Print("[Error] " + message);
     }
 
@@ -121,7 +120,6 @@ namespace UnityEngine
         }
         public void SetFloat(string name, float value) => this.values[name] = value;
         public void SetColor(string name, Color value) => this.values[name] = value;
-        public float GetFloat(string name) => this.values.TryGetValue(name, out var v) && v is float f ? f : 0f;
     }
 
     /// <summary>No art here: a sprite is a blank placeholder with a name.</summary>
@@ -136,7 +134,6 @@ namespace UnityEngine
     {
         private readonly Dictionary<string, int> ints = new Dictionary<string, int>();
         public void SetInteger(string name, int value) => this.ints[name] = value;
-        public int GetInteger(string name) => this.ints.TryGetValue(name, out var v) ? v : 0;
     }
 
     public class AudioClip : Object { }

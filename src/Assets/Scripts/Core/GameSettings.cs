@@ -23,23 +23,10 @@ namespace Assets.Scripts.Core
 
         void onLoadSettings()
         {
-            this.settings = null;
-
-            if (File.Exists(this.FilePath))
-            {
-                try
-                {
-                    this.settings = JsonUtility.FromJson<SettingsModel>(File.ReadAllText(this.FilePath));
-                }
-                catch (System.Exception e)
-                {
-                    Debug.LogError($"[Settings] {e.Message}");
-                }
-            }
-
-            // Sin archivo o archivo invalido: valores por defecto
-            if (this.settings == null)
-                this.settings = new SettingsModel();
+            // Sin archivo: valores por defecto
+            this.settings = File.Exists(this.FilePath)
+                ? JsonUtility.FromJson<SettingsModel>(File.ReadAllText(this.FilePath))
+                : new SettingsModel();
         }
 
         public void onSaveSettings()

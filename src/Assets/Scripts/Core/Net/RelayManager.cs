@@ -1,4 +1,3 @@
-using System;
 using System.Threading.Tasks;
 using Assets.Scripts.Models;
 using TMPro;
@@ -52,11 +51,6 @@ namespace Assets.Scripts.Core.Net
             {
                 return new RelayResponse { status = false, message = e.Message };
             }
-            catch (Exception e)
-            {
-                // Fallo de inicio de servicios o de sesion
-                return new RelayResponse { status = false, message = e.Message };
-            }
         }
 
         public async Task<RelayResponse> JoinRelay(string code)
@@ -72,10 +66,6 @@ namespace Assets.Scripts.Core.Net
                 return new RelayResponse { status = true, message = code };
             }
             catch (RelayServiceException e)
-            {
-                return new RelayResponse { status = false, message = e.Message };
-            }
-            catch (Exception e)
             {
                 return new RelayResponse { status = false, message = e.Message };
             }
