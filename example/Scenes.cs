@@ -54,6 +54,9 @@ public static class Scenes
         return label;
     }
 
+    static void Button(string name, GameObject parent, UnityEngine.Events.UnityAction onClick)
+        => Add<Button>(name, parent).onClick.AddListener(onClick);
+
     /// <summary>Sets a private [SerializeField], as the Inspector does.</summary>
     static void Bind(object target, string field, object value)
         => target.GetType().GetField(field, BindingFlags.Instance | BindingFlags.NonPublic | BindingFlags.Public).SetValue(target, value);
@@ -155,6 +158,10 @@ public static class Scenes
         build.dialogExport.text = Add<TMP_InputField>("ExportText", build.dialogExport.gameObject);
         build.dialogImport = Add<DialogDeckImport>("Import");
         build.dialogImport.text = Add<TMP_InputField>("ImportText", build.dialogImport.gameObject);
+        Button("ExportClose", build.dialogExport.gameObject, build.dialogExport.onClose);
+        Button("ImportConfirm", build.dialogImport.gameObject, build.dialogImport.onConfirm);
+        Button("ImportClose", build.dialogImport.gameObject, build.dialogImport.onClose);
+        Button("Back", null, build.onBack);
     }
     #endregion
 
@@ -295,6 +302,7 @@ public static class Scenes
 
         var button = Add<ButtonPhaseManager>("TurnButton", ui);
         Add<Text>("Label", button.gameObject);
+        button.gameObject.AddComponent<Button>().onClick.AddListener(turn.onNextTurn);
         Node("MainMenu").AddComponent<MainMenuManager>();
     }
     #endregion

@@ -57,7 +57,7 @@ public class BoardTests : GameTest
     {
         var soldado = Card(P1.HandPanel, "Soldado");
         Play(soldado, P1.BattlePanel);
-        Call("Turn", "onNextTurn");
+        Pointer.Click(Find("TurnButton"));
         Wait(0.5f);
         Assert.Equal(PlayerNet.Player2, TurnManager.Instance.PlayerTurn.Value);
         Assert.Equal("Esperando", Text("TurnButton/Label"));

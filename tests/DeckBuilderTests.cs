@@ -17,7 +17,7 @@ public class DeckBuilderTests : GameTest
     {
         Call("DeckBuild", "onImport");
         Find("ImportText").GetComponent<TMP_InputField>().text = text;
-        Call("Import", "onConfirm");
+        Pointer.Click(Find("ImportConfirm"));
         Wait(0.1f);
     }
 
@@ -94,7 +94,7 @@ public class DeckBuilderTests : GameTest
         Call("DeckBuild", "onExport");
         var json = Text("ExportText");
         Assert.Equal("{\"name\":\"Mio\",\"cards\":[{\"id\":9,\"count\":3},{\"id\":3,\"count\":1}]}", json);
-        Call("Export", "onClose");
+        Pointer.Click(Find("ExportClose"));
         Assert.False(Find("Export").GetComponent<DialogDeckExport>().isOpen);
         Import(json);
         Assert.Equal(new[] { "Soldado", "Dragon" }, Names("Deck"));
@@ -104,7 +104,7 @@ public class DeckBuilderTests : GameTest
     [Fact]
     public void BackReturnsToTheMainMenuWithItsBackground()
     {
-        Call("DeckBuild", "onBack");
+        Pointer.Click(Find("Back"));
         Assert.True(Host.RunUntil(() => Host.ActiveScene == "MainMenu", 5));
         Wait(0.1f);
         Assert.NotNull(Find("Background"));

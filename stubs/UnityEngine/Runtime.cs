@@ -152,7 +152,15 @@ namespace UnityEngine
 
 namespace UnityEngine.Events
 {
+    public delegate void UnityAction();
     public delegate void UnityAction<T0>(T0 arg0);
+
+    public class UnityEvent
+    {
+        private readonly List<UnityAction> listeners = new List<UnityAction>();
+        public void AddListener(UnityAction call) => this.listeners.Add(call);
+        public void Invoke() { foreach (var l in this.listeners.ToArray()) l(); }
+    }
 
     public class UnityEvent<T0>
     {

@@ -22,6 +22,13 @@ namespace UnityEngine.UI
         public string text = "";
     }
 
+    /// <summary>A click runs the listeners bound to onClick, as the Inspector binds them.</summary>
+    public class Button : MonoBehaviour, EventSystems.IPointerClickHandler
+    {
+        public UnityEvent onClick = new UnityEvent();
+        public void OnPointerClick(EventSystems.PointerEventData eventData) => this.onClick.Invoke();
+    }
+
     public class LayoutElement : MonoBehaviour
     {
         public float preferredWidth, preferredHeight, flexibleWidth;
