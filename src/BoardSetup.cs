@@ -111,8 +111,7 @@ public class BoardSetup : MonoBehaviour
             }
         }
         
-        // Reads the network manager instance without a null check, unlike the lookup above.
-        Debug.Log($"[playerNet] {Assets.Core.GameNetworkManager.Instance.playerNet}");
+        Debug.Log($"[playerNet] {player}");
     }
 
     // Update is called once per frame

@@ -20,8 +20,8 @@ public class CardActionManager : MonoBehaviour
     public Image icon;
     public Image avatarOrigen;
     public Image avatarDestine;
-    public Color ColorPlayer = new Color(50f, 115f, 168f, 255f);
-    public Color ColorEnemy = new Color(255f, 30f, 30f, 255f);
+    public Color ColorPlayer = new Color(50f / 255f, 115f / 255f, 168f / 255f, 1f);
+    public Color ColorEnemy = new Color(1f, 30f / 255f, 30f / 255f, 1f);
 
     private void Awake()
     {
@@ -52,9 +52,9 @@ public class CardActionManager : MonoBehaviour
     /// </summary>
     public IEnumerator<object> onExecute()
     {
-        Debug.Log($"[onExecute] [id: {ID}] {card.card.name} ");
         if (card != null)
         {
+            Debug.Log($"[onExecute] [id: {ID}] {card.card.name} ");
             // Action Time
             if (card.type == CardType.Creature)
             {

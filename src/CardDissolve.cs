@@ -25,7 +25,7 @@ public class CardDissolve : MonoBehaviour
             material = new Material(_material);
             material.SetFloat("_Scale", scale);
             material.SetFloat("_Fade", fade);
-            material.SetColor("_Color", new Color(191, 49, 32, 0));
+            material.SetColor("_Color", new Color(191f / 255f, 49f / 255f, 32f / 255f, 0));
             foreach (var item in images)
             {
                 // Images tagged CardBorder keep their own material and do not dissolve.

@@ -99,7 +99,7 @@ public class CardEffectManager : MonoBehaviour
     {
         // One new instance shared by all images of this card: float changes move them together
         // without touching the material asset.
-        Material mat = null;
+        if (mat != null) Destroy(mat);
         switch (effect)
         {
             case CardEffect.Disable: this.isCard = true; mat = new Material(emptyMaterial); break;

@@ -1,6 +1,7 @@
 using Assets.Card;
 using System.Collections;
 using System.Collections.Generic;
+using Unity.Netcode;
 using UnityEngine;
 
 public class CardIgnite : CardBase
@@ -27,7 +28,7 @@ public class CardIgnite : CardBase
         var target = this.target.GetComponent<CardManager>();
 
         if (target == null)
-            yield return StartCoroutine(manager.onPlayerDamage(target.NetworkObjectId, damage));
+            yield return StartCoroutine(manager.onPlayerDamage(this.target.GetComponent<NetworkObject>().NetworkObjectId, damage));
         else
             yield return StartCoroutine(manager.onCardDamage(target.NetworkObjectId, damage));
 

@@ -390,7 +390,7 @@ public class CardManager : NetworkBehaviour
     {
         this.isInfo = true;
         this.isFlip = true;
-        this.transform.localRotation = new Quaternion(0f, 0f, 0f, 0f);
+        this.transform.localRotation = Quaternion.identity;
         if (this.panelMana != null) this.panelMana.SetActive(false);
         if (this.summonBorder != null) this.summonBorder.SetActive(false);
         if(this.effectManager != null) this.effectManager.effect = CardEffect.Disable;
@@ -502,7 +502,7 @@ public class CardManager : NetworkBehaviour
  
     public void CardManaCost(bool force = false)
     {
-        if (TurnManager.Instance.PlayerTurn.Value == this.playerID.Value || force)
+        if (TurnManager.Instance.PlayerTurn.Value == this.playerID.Value || GameActionManager.Instance.inAction || force)
         {
             if (this.IsHost)
             {
@@ -813,7 +813,11 @@ public class CardManager : NetworkBehaviour
         CardManager card = target.GetComponent<CardManager>();
         if (card != null)
         {
-            if (card.isDead.Value) return;
+            if (card.isDead.Value)
+            {
+                this.Idle = true;
+                return;
+            }
         }
  
         this.Idle = false;
@@ -866,7 +870,7 @@ public class CardManager : NetworkBehaviour
             int damageCount = damage;
             if (target.defense.Value > 0)
             {
-                for (int i = 0; i < damageCount; i++)
+                while (damageCount > 0)
                 {
                     target.defense.Value -= 1;
                     damageCount -= 1;
@@ -967,7 +971,12 @@ public class CardManager : NetworkBehaviour
     {
         NetworkObject target = GetNetworkObject(target_id);
  
-        if (target == null) yield return new WaitForSeconds(1);
+        if (target == null)
+        {
+            yield return new WaitForSeconds(1);
+            this.Idle = true;
+            yield break;
+        }
  
         CardTokenManager[] tokens =  target.GetComponent<CardManager>().panelToken.GetComponentsInChildren<CardTokenManager>();
         if (tokens.Length < 3)
@@ -989,7 +998,12 @@ public class CardManager : NetworkBehaviour
     {
         NetworkObject target = GetNetworkObject(target_id);
  
-        if (target == null) yield return new WaitForSeconds(1);
+        if (target == null)
+        {
+            yield return new WaitForSeconds(1);
+            this.Idle = true;
+            yield break;
+        }
  
         this.isInfo = true;
         this.CardManaCost();

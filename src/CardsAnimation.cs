@@ -13,8 +13,8 @@ public class CardsAnimation : MonoBehaviour
     public float time;
     public List<Image> cards = new List<Image>(0);
     public float speed = 10.0f;
-    public Color cardFocus = new Color(150f, 150f, 150f, 250f);
-    public Color cardNormal = new Color(255f, 255f, 255f, 250f);
+    public Color cardFocus = new Color(150f / 255f, 150f / 255f, 150f / 255f, 250f / 255f);
+    public Color cardNormal = new Color(1f, 1f, 1f, 250f / 255f);
 
     void Start()
     {

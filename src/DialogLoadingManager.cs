@@ -24,7 +24,7 @@ public class DialogLoadingManager : MonoBehaviour
         // and 60 fps that is about 5.8 degrees per frame.
         rotation -= Time.deltaTime * spinSpeed;
 
-        if(rotation > 360f)
+        if(rotation < -360f)
         {
             rotation = 0f;
         }

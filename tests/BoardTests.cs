@@ -3,6 +3,8 @@ using Assets.Core;
 using StandIn;
 using Unity.Netcode;
 using UnityEngine;
+using UnityEngine.EventSystems;
+using UnityEngine.UI;
 using Xunit;
 
 public class BoardTests : GameTest
@@ -37,6 +39,24 @@ public class BoardTests : GameTest
         Assert.False(soldado.canAttack.Value);
         Assert.NotNull(soldado.GetComponentInChildren<EffectSleep>());
         Assert.Contains("[Sound] CardSet", Host.Logs);
+    }
+
+    [Fact]
+    public void ADraggedHandCardOpensAGapOfItsWidthBeforeTheFirstCardRightOfIt()
+    {
+        P1.Mana.Value = 10;
+        Wait(0.1f);
+        var hand = P1.HandPanel.transform;
+        for (int i = 0; i < hand.childCount; i++) hand.GetChild(i).localPosition = new Vector3(100 * i, 0);
+        var card = hand.GetChild(5).GetComponent<Draggable>();
+        card.GetComponent<LayoutElement>().preferredWidth = 120;
+        card.OnBeginDrag(new PointerEventData());
+        card.OnDrag(new PointerEventData { position = hand.position + new Vector3(150, 0) });
+        var gap = hand.GetChild(2);
+        Assert.Null(gap.GetComponent<CardManager>());
+        Assert.Equal(120, gap.GetComponent<LayoutElement>().preferredWidth);
+        card.OnEndDrag(new PointerEventData());
+        Assert.Equal(2, card.transform.GetSiblingIndex());
     }
 
     [Fact]

@@ -69,5 +69,6 @@ public class MenuTests : GameTest
             focused.Add(cards.cards.FindIndex(c => c.color == cards.cardFocus));
         }
         Assert.Equal(3, focused.Distinct().Count());
+        Assert.All(cards.cards, c => Assert.InRange(c.color.g, 0f, 1f));
     }
 }

@@ -112,6 +112,10 @@ public class TargetingTests : GameTest
         mine.onReset();
         Assert.Equal(new[] { 3, 4 }, new[] { mine.Attack, mine.Health });
 
+        theirs.StartCoroutine(theirs.onCardDamage(mine.NetworkObjectId, 2));
+        Wait(0.5f);
+        Assert.Equal(new[] { 0, 2 }, new[] { mine.defense.Value, mine.health.Value });
+        mine.onReset();
         theirs.StartCoroutine(theirs.onCardDamage(mine.NetworkObjectId, 3));
         Wait(0.5f);
         Assert.Equal(new[] { 0, 1 }, new[] { mine.defense.Value, mine.health.Value });
@@ -148,6 +152,7 @@ public class TargetingTests : GameTest
         Assert.Equal(new[] { "[onExecute] [id: 2] Contraataque ", "[onExecute] [id: 1] Soldado " }, order);
         Assert.True(mine == null);
         Assert.Equal(1, theirs.health.Value);
+        Assert.Equal(0, P2.Mana.Value);
     }
 
     [Fact]

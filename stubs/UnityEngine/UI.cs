@@ -31,7 +31,7 @@ namespace UnityEngine.UI
 
     public class LayoutElement : MonoBehaviour
     {
-        public float preferredWidth, preferredHeight, flexibleWidth;
+        public float preferredWidth, preferredHeight, flexibleWidth, flexibleHeight;
     }
 
     public class HorizontalLayoutGroup : MonoBehaviour { }

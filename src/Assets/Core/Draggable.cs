@@ -29,7 +29,7 @@ namespace Assets.Core
             leplaceHolder.preferredWidth = this.GetComponent<LayoutElement>().preferredWidth;
             leplaceHolder.preferredHeight = this.GetComponent<LayoutElement>().preferredHeight;
             leplaceHolder.flexibleWidth = 0;
-            leplaceHolder.preferredWidth = 0;
+            leplaceHolder.flexibleHeight = 0;
 
             placeHolder.transform.SetSiblingIndex(this.transform.GetSiblingIndex());
 
@@ -63,9 +63,9 @@ namespace Assets.Core
                     if (placeHolder.transform.GetSiblingIndex() < newSiblingIndex)
                     {
                         newSiblingIndex--;
-
-                        break;
                     }
+
+                    break;
                 }
             }
 
