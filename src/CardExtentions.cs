@@ -23,9 +23,9 @@ public static class CardExtentions
             {
                 // Finds the table key by reference. A card missing from the table gives the
                 // default key 0.
-                var id = CardsManager.Cards.Where(x => x.Value == card).FirstOrDefault();
+                var entry = CardsManager.Cards.Where(x => x.Value == card).FirstOrDefault();
 
-                _card.cardID.Value = id.Key;
+                _card.cardID.Value = entry.Key;
 
                 if (NetworkManager.Singleton.IsServer)
                 {

@@ -162,23 +162,22 @@ namespace Assets.Core
                 if (!card.canAttack.Value) continue;
                 // Read again because the attack above may have killed cards.
                 enemy_cards = TurnManager.Instance.player.BattlePanel.GetComponentsInChildren<CardManager>();
-                bool lol = false;
-                int cou = 0;
+                bool all_dead = false;
+                int dead_count = 0;
                 for(int i = 0;i < enemy_cards.Length;i++)
                 {
-                    if (enemy_cards[i].isDead.Value) cou++;
+                    if (enemy_cards[i].isDead.Value) dead_count++;
                 }
 
                 // With an empty panel both values are 0, so this is true as well.
-                if (cou == enemy_cards.Length) lol = true;
+                if (dead_count == enemy_cards.Length) all_dead = true;
 
 
                 //Вражеские карты кончились, атакуем игрока
-                if (lol || enemy_cards.Length == 0)
+                if (all_dead || enemy_cards.Length == 0)
                 {
-                    // This local shadows the field and holds the opposing player's target.
-                    var player = TurnManager.Instance.player.GetComponentInChildren<PlayerTargetManager>();
-                    card.onPlayerAttack(player.NetworkObjectId);
+                    var enemy_target = TurnManager.Instance.player.GetComponentInChildren<PlayerTargetManager>();
+                    card.onPlayerAttack(enemy_target.NetworkObjectId);
                     yield return new WaitWhile(() => !card.Idle);
                 }
 

@@ -50,10 +50,10 @@ namespace Assets.Scripts.Core
                     force = distance / 10;
                     Vector3 distanceDir = endPoint.transform.position - starPoint.transform.position;
                     // Angle of the start-to-end line around Z, so every point faces endPoint.
-                    Quaternion angel = Quaternion.AngleAxis((Mathf.Atan2(distanceDir.y, distanceDir.x) * Mathf.Rad2Deg), Vector3.forward);
+                    Quaternion angle = Quaternion.AngleAxis(Mathf.Atan2(distanceDir.y, distanceDir.x) * Mathf.Rad2Deg, Vector3.forward);
 
                     // At speed 10 and 60 fps, each frame closes about 17% of the remaining turn.
-                    points[i].transform.rotation = Quaternion.Slerp(points[i].transform.rotation, angel, speed * Time.deltaTime);
+                    points[i].transform.rotation = Quaternion.Slerp(points[i].transform.rotation, angle, speed * Time.deltaTime);
                     onShow();
                 }
             }
