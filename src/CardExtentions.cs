@@ -102,12 +102,12 @@ public static class CardExtentions
     public static bool MyTurnCanAction(this CardManager manager)
     {
         if (
-            SingletonNetwork<TurnManager>.Instance.MyTurn == true
+            TurnManager.Instance.MyTurn == true
             && GameActionManager.Instance.MyAction == true
             && manager.isAttacking == false
             && GameActionManager.Instance.inAction == false
             ||
-            SingletonNetwork<TurnManager>.Instance.MyTurn == true
+            TurnManager.Instance.MyTurn == true
             && GameActionManager.Instance.MyAction == true
             && manager.isAttacking == false
             && GameActionManager.Instance.inAction == true
@@ -123,7 +123,7 @@ public static class CardExtentions
     public static bool NotTurnCanAction(this CardManager manager)
     {
         if (
-            SingletonNetwork<TurnManager>.Instance.MyTurn == false
+            TurnManager.Instance.MyTurn == false
             && GameActionManager.Instance.MyAction == true
             && manager.isAttacking == false
             && GameActionManager.Instance.inAction == true

@@ -30,7 +30,7 @@ public class DeckBuildTotal : Singleton<DeckBuildTotal>
         {
             var cards = BuildDeckManager.Instance.panelDeck.GetComponentsInChildren<CardDeckManager>();
             count = cards.Sum(x => x.Count);
-            totalText.text = string.Format("{0}/{1}", count, Singleton<BuildDeckManager>.Instance.cardsTotal);
+            totalText.text = string.Format("{0}/{1}", count, BuildDeckManager.Instance.cardsTotal);
         }
     }
 }

@@ -15,11 +15,11 @@ public static class Players
     {
         if (GameNetworkManager.Instance.playerNet == PlayerNet.Player1)
         {
-            return SingletonNetwork<TurnManager>.Instance.player;
+            return TurnManager.Instance.player;
         }
         else if (GameNetworkManager.Instance.playerNet == PlayerNet.Player2)
         {
-            return SingletonNetwork<TurnManager>.Instance.enemy;
+            return TurnManager.Instance.enemy;
         }
 
         return null;
@@ -31,11 +31,11 @@ public static class Players
     {
         if (GameNetworkManager.Instance.playerNet == PlayerNet.Player1)
         {
-            return SingletonNetwork<TurnManager>.Instance.enemy;
+            return TurnManager.Instance.enemy;
         }
         else if (GameNetworkManager.Instance.playerNet == PlayerNet.Player2)
         {
-            return SingletonNetwork<TurnManager>.Instance.player;
+            return TurnManager.Instance.player;
         }
 
         return null;

@@ -22,7 +22,7 @@ namespace Assets.Core
 
         public void OnPointerClick(PointerEventData eventData)
         {
-            if (SingletonNetwork<TurnManager>.Instance.isGameStart.Value)
+            if (TurnManager.Instance.isGameStart.Value)
             {
                 if (!manager.isInfo)
                 {
@@ -30,7 +30,7 @@ namespace Assets.Core
                     {
                         if (manager.zone.Value == CardZone.Battle)
                         {
-                            Singleton<CardFocusInfoManager>.Instance.onCreate(manager);
+                            CardFocusInfoManager.Instance.onCreate(manager);
                         }
                     }
                 }
@@ -39,7 +39,7 @@ namespace Assets.Core
 
         public void OnPointerEnter(PointerEventData eventData)
         {
-            if (SingletonNetwork<TurnManager>.Instance.isGameStart.Value)
+            if (TurnManager.Instance.isGameStart.Value)
             {
                 if (!manager.isInfo)
                 {
@@ -47,7 +47,7 @@ namespace Assets.Core
                     {
                         if (manager.zone.Value == CardZone.Hand)
                         {
-                            Singleton<CardFocusInfoManager>.Instance.onCreate(manager);
+                            CardFocusInfoManager.Instance.onCreate(manager);
                         }
                     }
                 }
@@ -56,7 +56,7 @@ namespace Assets.Core
 
         public void OnPointerExit(PointerEventData eventData)
         {
-            if (SingletonNetwork<TurnManager>.Instance.isGameStart.Value)
+            if (TurnManager.Instance.isGameStart.Value)
             {
                 if (!manager.isInfo)
                 {
@@ -64,7 +64,7 @@ namespace Assets.Core
                     {
                         if (manager.zone.Value == CardZone.Hand)
                         {
-                            Singleton<CardFocusInfoManager>.Instance.onDestroy();
+                            CardFocusInfoManager.Instance.onDestroy();
                         }
                     }
                 }

@@ -31,11 +31,11 @@ namespace Assets.Core
 
         public async void onHost()
         {
-            if (Singleton<RelayManager>.Instance.IsRelayEnabled)
+            if (RelayManager.Instance.IsRelayEnabled)
             {
                 Dialogs.Loading(true);
 
-                var response = await Singleton<RelayManager>.Instance.SetupRelay();
+                var response = await RelayManager.Instance.SetupRelay();
 
                 Dialogs.Loading(false);
 
@@ -63,9 +63,9 @@ namespace Assets.Core
 
         public async void onClient()
         {
-            if (Singleton<RelayManager>.Instance.IsRelayEnabled)
+            if (RelayManager.Instance.IsRelayEnabled)
             {
-                if (string.IsNullOrEmpty(Singleton<RelayManager>.Instance.joinCode))
+                if (string.IsNullOrEmpty(RelayManager.Instance.joinCode))
                 {
                     Dialogs.Message("Debes introducir un codigo");
                     return;
@@ -73,7 +73,7 @@ namespace Assets.Core
 
                 Dialogs.Loading(true);
 
-                var data = await Singleton<RelayManager>.Instance.JoinRelay(Singleton<RelayManager>.Instance.joinCode);
+                var data = await RelayManager.Instance.JoinRelay(RelayManager.Instance.joinCode);
 
                 Dialogs.Loading(false);
 
