@@ -64,7 +64,7 @@ public class CardEffectManager : MonoBehaviour
 
         // Fade, glow and hit blend are pushed every frame so animated field values reach the
         // shader.
-        if ((int)this.effect != 0 || effect != CardEffect.None)
+        if (effect != CardEffect.None)
         {
             onFade();
             onGlow();
@@ -72,9 +72,9 @@ public class CardEffectManager : MonoBehaviour
         }
 
         if (isCard)
-            panelEffect.gameObject.SetActive(false);
+            panelEffect.SetActive(false);
         else
-            panelEffect.gameObject.SetActive(true);
+            panelEffect.SetActive(true);
 
         // The material and ice prefab are rebuilt only when the effect changes, not every frame.
         if (oldEffect == effect) return;

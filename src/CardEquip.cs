@@ -31,7 +31,7 @@ public class CardEquip : CardBase
             {
                 // The token shows the equipping card's artwork at the target's token panel origin,
                 // a quarter size.
-                CardTokenManager t = Instantiate<CardTokenManager>(token, _target.panelToken.transform, false);
+                CardTokenManager t = Instantiate(token, _target.panelToken.transform, false);
                 t.logo.sprite = manager.card.artwork;
                 t.transform.localPosition = new Vector2(0, 0);
                 t.transform.localScale = new Vector2(0.25f, 0.25f);

@@ -358,11 +358,11 @@ public class CardManager : NetworkBehaviour
         if (this.type != CardType.Creature)
         {
             if (this.panelAttack != null)
-                this.panelAttack.gameObject.SetActive(false);
+                this.panelAttack.SetActive(false);
             if (this.attackText != null)
                 this.attackText.gameObject.SetActive(false);
             if (this.panelHealth != null)
-                this.panelHealth.gameObject.SetActive(false);
+                this.panelHealth.SetActive(false);
             if (this.healthText != null)
                 this.healthText.gameObject.SetActive(false);
             return;
@@ -562,7 +562,7 @@ public class CardManager : NetworkBehaviour
             if (this.IsHost)
             {
                 this.zone.Value = CardZone.Graveyard;
-                base.transform.SetParent(GraveyardZone.transform);
+                this.transform.SetParent(GraveyardZone.transform);
             }
             this.onCardGraveyard();
         }
@@ -738,7 +738,7 @@ public class CardManager : NetworkBehaviour
  
         this.old_position = this.transform.position;
  
-        this.clone = Instantiate<CardManager>(this, this.board.transform, true);
+        this.clone = Instantiate(this, this.board.transform, true);
         this.clone.isAttacking = true;
         this.clone.isFlip = true;
         this.target_card = target.gameObject;
@@ -824,7 +824,7 @@ public class CardManager : NetworkBehaviour
  
         this.old_position = this.transform.position;
  
-        this.clone = Instantiate<CardManager>(this, this.board.transform, true);
+        this.clone = Instantiate(this, this.board.transform, true);
         this.clone.isAttacking = true;
         if (this.IsHost) this.clone.zone.Value = CardZone.Battle;
         this.clone.isFlip = true;
@@ -858,10 +858,10 @@ public class CardManager : NetworkBehaviour
         iTween.ShakePosition(target.gameObject, Vector3.one * 0.1f, 1.0f);
         if (this.cardDamage != null)
         {
-            GameObject damageObj = Instantiate<GameObject>(this.cardDamage, target.frontSide.transform, false);
+            GameObject damageObj = Instantiate(this.cardDamage, target.frontSide.transform, false);
             DamageCard = damageObj.GetComponent<CardDamageManager>();
             DamageCard.transform.localPosition = Vector3.zero;
-            DamageCard.transform.localScale = new Vector3(1, 1, 1);
+            DamageCard.transform.localScale = Vector3.one;
             DamageCard.damage = damage;
         }   
  
@@ -919,10 +919,10 @@ public class CardManager : NetworkBehaviour
         iTween.ShakePosition(target.gameObject, Vector3.one * 0.1f, 1.0f);
         if (this.cardDamage != null)
         {
-            GameObject damageObj = Instantiate<GameObject>(this.cardDamage, target.transform, false);
+            GameObject damageObj = Instantiate(this.cardDamage, target.transform, false);
             DamageCard = damageObj.GetComponent<CardDamageManager>();
             DamageCard.transform.localPosition = Vector3.zero;
-            DamageCard.transform.localScale = new Vector3(1, 1, 1);
+            DamageCard.transform.localScale = Vector3.one;
             if(this.player.isEnemy)
             {
                 DamageCard.transform.localRotation = new Quaternion(0f, 0f, 180f, 0f);

@@ -10,7 +10,7 @@ namespace Assets.Core
     public class PlayerTargetManager : NetworkBehaviour, IDropHandler, IPointerEnterHandler, IPointerExitHandler, IPointerUpHandler
     {
         [SerializeField]
-        [ReadOnly,]
+        [ReadOnly]
         private GameObject origen;
         private GameObject target;
 

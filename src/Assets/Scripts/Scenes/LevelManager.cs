@@ -54,16 +54,16 @@ namespace Assets.Scripts.Scenes
             // Progress stops at 0.9 until activation is allowed, so the scene switches only once
             // the overlay covers the screen.
             scene.allowSceneActivation = false;
-            LeanTween.scale(_background, new Vector3(1f, 1f, 1f), 0.5f).setEase(LeanTweenType.easeInOutCirc).setOnComplete(async () =>
+            LeanTween.scale(_background, Vector3.one, 0.5f).setEase(LeanTweenType.easeInOutCirc).setOnComplete(async () =>
             {
-                _content.gameObject.SetActive(true);
+                _content.SetActive(true);
                 do
                 {
                     await Task.Delay(100);
                     Debug.Log($"[Progress] {scene.progress}");
                 } while (scene.progress < 0.9f);
                 scene.allowSceneActivation = true;
-                _content.gameObject.SetActive(false);
+                _content.SetActive(false);
                 LeanTween.scale(_background, Vector3.zero, 0.5f).setEase(LeanTweenType.easeInOutCirc).setOnComplete(() =>
                 {
                     _loaderCanvas.gameObject.SetActive(false);
